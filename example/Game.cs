@@ -158,7 +158,6 @@ public static class Game
         MainCamera(Vector3.zero);
         new GameObject("MainMenu").AddComponent<MainMenuController>();
         GameObject sound = new GameObject("SoundManager");
-        sound.AddComponent<AudioSource>();
         SoundManager soundManager = sound.AddComponent<SoundManager>();
         soundManager.menuMusicIntro = new AudioClip("menuMusicIntro", 4f);
         soundManager.menuMusicLoop = new AudioClip("menuMusicLoop", 16f);

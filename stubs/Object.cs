@@ -160,6 +160,11 @@ namespace UnityEngine
             EngineHost.StartRoutine(this, Delay(methodName, time), methodName);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            EngineHost.CancelInvoke(this, methodName);
+        }
+
         private IEnumerator Delay(string methodName, float time)
         {
             yield return new WaitForSeconds(time);

@@ -112,6 +112,9 @@ public class GameTests
         Play("mouse 960 800", "press Space");
         Assert.Contains("Not aimed at a valid target.", log.ToString());
         Assert.Equal("Throw Ready", Game.canThrowText.text);
+        Assert.Null(Ball);
+        Play("mouse 960 500", "press Space");
+        Assert.Equal(75f, Ball.velocity.magnitude, 3);
     }
 
     [Fact]
@@ -166,6 +169,46 @@ public class GameTests
         Assert.Equal("outroSong", Music.clip.name);
         Play("press Escape");
         Assert.True(EngineHost.quitRequested);
+    }
+
+    [Fact]
+    public void PlayAgainStartsANewGameWithItsOwnScorePinsAndMusic()
+    {
+        NewGame();
+        foreach (string pins in new[] { "1", "2", "3", "4", "5", "6" })
+        {
+            Throw(pins);
+        }
+        Play("click", "wait 0.1");
+        Assert.Equal("Score: 0", Game.scoreText.text);
+        Assert.Equal("Frame: 1", Game.frameText.text);
+        Assert.Equal("track2", Music.clip.name);
+        Throw("1 2");
+        Throw("3");
+        Assert.Equal("Score: 3", Game.scoreText.text);
+        Assert.Equal("Frame: 2", Game.frameText.text);
+    }
+
+    [Fact]
+    public void TheGameStopsTheMenuMusicForTheTracksAndNPlaysTheNext()
+    {
+        NewGame();
+        Assert.Contains("Playing track: track1", log.ToString());
+        Play("wait 5");
+        Assert.Equal("track1", Music.clip.name);
+        Play("press N");
+        Assert.True(Music.isPlaying);
+        Assert.Equal("track2", Music.clip.name);
+    }
+
+    [Fact]
+    public void TheBallIsLaunchedWithTheSpin()
+    {
+        NewGame();
+        Play("press C", "press C", "press Space");
+        float launched = Ball.velocity.y;
+        Play("wait 0.02");
+        Assert.Equal(launched + 2f, Ball.velocity.y, 4);
     }
 
     [Fact]

@@ -48,6 +48,12 @@ public class BallController : MonoBehaviour
         isLaunched = true;
     }
 
+    // Sets the spin that FixedUpdate applies while the ball rolls (negative: left, positive: right)
+    public void SetSpin(float sideSpin)
+    {
+        spin = new Vector3(sideSpin, 0, 0);
+    }
+
     public void StartRetraction()
     {
         if (!isRetracting)

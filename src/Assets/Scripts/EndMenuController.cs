@@ -29,6 +29,7 @@ public class EndMenuController : MonoBehaviour
 
     public void PlayAgain()
     {
+        SoundManager.Instance.PlayGameMusic();
         SceneManager.LoadScene("SampleScene");
     }
 

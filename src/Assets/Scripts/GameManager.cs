@@ -41,7 +41,6 @@ public class GameManager : MonoBehaviour
         if (Instance == null)
         {
             Instance = this;
-            DontDestroyOnLoad(gameObject);
         }
         else
         {
@@ -200,6 +199,7 @@ public class GameManager : MonoBehaviour
         if (bowlingSetupController == null)
             bowlingSetupController = FindObjectOfType<BowlingSetupController>();
 
+        scoreManager.ResetScore();
         uiController.UpdateScoreDisplay(0);
         uiController.UpdateCanThrowStatus(true);
     }
@@ -228,6 +228,7 @@ public class GameManager : MonoBehaviour
                     // Calculate the launch power based on normalised charge
                     float launchPower = Mathf.Lerp(minCharge, maxCharge, normalisedCharge);
 
+                    ballController.SetSpin(rightSpin - leftSpin);
                     ballController.Launch(launchDirection, launchPower);
                     ballInPlay = true;
                     uiController.UpdateCanThrowStatus(false);
@@ -237,6 +238,12 @@ public class GameManager : MonoBehaviour
                     rightSpin = 0f;
                     uiController.UpdateSpinSlider(rightSpin - leftSpin);
                     uiController.ShowSpinSlider(false);
+                }
+                else
+                {
+                    // A missed aim leaves no ball, so that the player can aim again
+                    Destroy(currentBall);
+                    currentBall = null;
                 }
             }
             else

@@ -34,6 +34,7 @@ public class MainMenuController : MonoBehaviour
         if (scene.name == "SampleScene")
         {
             Debug.Log("Attempting to play game music.");
+            SoundManager.Instance.PlayGameMusic();
         }
         else
         {

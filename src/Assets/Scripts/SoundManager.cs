@@ -31,6 +31,7 @@ public class SoundManager : MonoBehaviour
             activeAudioSources = new List<AudioSource>();
 
             musicSource = GetComponent<AudioSource>();
+            EnsureAudioSource();
         }
         else if (Instance != this)
         {
@@ -142,6 +143,14 @@ public class SoundManager : MonoBehaviour
         musicSource.Play();
 
         Debug.Log("Playing track: " + musicSource.clip.name);
+    }
+
+    // Stops the menu or outro music, and the menu loop still pending, and starts the tracks
+    public void PlayGameMusic()
+    {
+        CancelInvoke("PlayMenuMusicLoop");
+        isMenuMusicPlaying = false;
+        NextSong();
     }
 
     public void PlayOutroMusic()
