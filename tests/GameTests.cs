@@ -154,6 +154,12 @@ public class GameTests
         Assert.True(Game.strikeVideo.isPlaying && Game.strikeVideo.gameObject.activeSelf);
         Play("wait 3");
         Assert.False(Game.strikeVideo.gameObject.activeSelf);
+        Assert.Equal("Frame: 2", Game.frameText.text);
+        Throw("1");
+        Throw("2");
+        Throw("1 2 3 4 5 6");
+        Assert.Equal("EndGame", Game.scene);
+        Assert.Equal("Score: 18", Game.endScoreText.text);
     }
 
     [Fact]
@@ -187,6 +193,8 @@ public class GameTests
         Throw("3");
         Assert.Equal("Score: 3", Game.scoreText.text);
         Assert.Equal("Frame: 2", Game.frameText.text);
+        Throw("1 2 3 4 5 6");
+        Assert.Equal("Score: 11", Game.scoreText.text);
     }
 
     [Fact]
@@ -206,9 +214,13 @@ public class GameTests
     {
         NewGame();
         Play("press C", "press C", "press Space");
-        float launched = Ball.velocity.y;
+        Vector3 launched = Ball.velocity;
         Play("wait 0.02");
-        Assert.Equal(launched + 2f, Ball.velocity.y, 4);
+        Assert.True(Vector3.Distance(launched + new Vector3(2, 0, 0), Ball.velocity) < 0.001f);
+        Play("rest", "wait 2.5", "press Z", "press Space");
+        launched = Ball.velocity;
+        Play("wait 0.02");
+        Assert.True(Vector3.Distance(launched + new Vector3(-1, 0, 0), Ball.velocity) < 0.001f);
     }
 
     [Fact]

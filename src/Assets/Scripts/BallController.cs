@@ -33,7 +33,7 @@ public class BallController : MonoBehaviour
     {
         if (spin != Vector3.zero)
         {
-            Vector3 spinForce = transform.TransformDirection(Vector3.up) * spin.magnitude;
+            Vector3 spinForce = transform.TransformDirection(spin);
             rb.AddForce(spinForce, ForceMode.VelocityChange); // Apply the spin as a continuous force
         }
     }

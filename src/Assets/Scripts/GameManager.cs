@@ -320,7 +320,7 @@ public class GameManager : MonoBehaviour
             }
         }
         // Condition: 1st throw and all 6 pins knocked down 
-        // Action: Trigger strike
+        // Action: Trigger strike and end the frame (the game, in the last frame)
         else if (CountKnockedDownPins() == 6)
         {
             ScoreAndUpdate();
@@ -328,6 +328,15 @@ public class GameManager : MonoBehaviour
             uiController.UpdateStrikeText(true);
             uiController.HideFrameText(true);
             PlayStrikeVideo();
+            throwCount = 0;
+            if (currentFrame == 2)
+            {
+                EndGame();
+            }
+            else
+            {
+                currentFrame++;
+            }
         }
         else
         {

@@ -30,6 +30,8 @@ public class ScoreManager : MonoBehaviour
     public int AddScore(int scoreToAdd)
     {
         CurrentScore += scoreToAdd;
+        if (uiController == null)
+            uiController = FindObjectOfType<UIController>();
         if (uiController != null)
         {
             uiController.UpdateScoreDisplay(CurrentScore);
@@ -45,6 +47,8 @@ public class ScoreManager : MonoBehaviour
     public void ResetScore()
     {
         CurrentScore = 0;
+        if (uiController == null)
+            uiController = FindObjectOfType<UIController>();
         if (uiController != null)
         {
             uiController.UpdateScoreDisplay(CurrentScore);
