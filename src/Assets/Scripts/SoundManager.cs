@@ -16,7 +16,7 @@ public class SoundManager : MonoBehaviour
     private AudioSource musicSource;
     private List<AudioSource> activeAudioSources;
 
-    private int counter = -1;
+    private int trackIndex = -1;
 
     private bool isMenuMusicPlaying = false;
 
@@ -135,10 +135,10 @@ public class SoundManager : MonoBehaviour
         }
 
         // Cycle to the next track in the sequence
-        counter = (counter + 1) % tracks.Length;
+        trackIndex = (trackIndex + 1) % tracks.Length;
 
         musicSource.Stop();
-        musicSource.clip = tracks[counter];
+        musicSource.clip = tracks[trackIndex];
         musicSource.loop = true;
         musicSource.Play();
 
